@@ -11,6 +11,8 @@ namespace GaldaRex.Valridor.Tests
         [InlineData("[url=http://example.org/?a=1&b=2]site[/url]", "<a target=\"_blank\" href=\"http://example.org/?a=1&amp;b=2\">site</a>")]
         [InlineData("[url=javascript:alert(1)]x[/url]", "<a target=\"_blank\" href=\"\">x</a>")]
         [InlineData("[url2]http://example.org[/url2]", "<a target=\"_blank\" href=\"http://example.org\">http://example.org</a>")]
+        [InlineData("[url2]https://example.org[/url2]", "<a target=\"_blank\" href=\"https://example.org\">https://example.org</a>")]
+        [InlineData("[url2]javascript:x[/url2]", "<a target=\"_blank\" href=\"\">javascript:x</a>")]
         [InlineData("[img]http://example.org/a.png[/img]", "<img src=\"http://example.org/a.png\" />")]
         [InlineData("[list][*]one[*]two[/list]", "<ul><li>one</li><li>two</li></ul>")]
         [InlineData("[quote=Ann]hi[/quote]", "<blockquote><cite>Quote from Ann:</cite>hi</blockquote>")]
@@ -23,6 +25,12 @@ namespace GaldaRex.Valridor.Tests
         public void ToHtmlStringRendersTheTagsAndMendsBrokenMarkup(string bbCode, string html)
         {
             Assert.Equal(html, BBCodeHelper.ToHtmlString(bbCode));
+        }
+
+        [Fact]
+        public void ToPreviewStringDropsTagsAndSpacesLineBreaks()
+        {
+            Assert.Equal("a|b &lt;c&gt;&nbsp;&nbsp;&nbsp;&nbsp;d", BBCodeHelper.ToPreviewString("[b]a|b[/b] <c>\r\n\nd"));
         }
     }
 }

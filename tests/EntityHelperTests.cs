@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Globalization;
 using System.Threading;
@@ -16,6 +17,16 @@ namespace GaldaRex.Valridor.Tests
             public DateTime When { get; set; }
         }
 
+        public class Contact
+        {
+            public string Name { get; set; }
+
+            public IEnumerable<ValidationAttribute> FindValidationAttributes(Type type, string name)
+            {
+                return type == typeof(Contact) && name == "Name" ? new[] { new RequiredAttribute() } : new ValidationAttribute[0];
+            }
+        }
+
         private class ViewDataContainer : IViewDataContainer
         {
             public ViewDataDictionary ViewData { get; set; }
@@ -24,6 +35,11 @@ namespace GaldaRex.Valridor.Tests
         private static HtmlHelper<TModel> Html<TModel>(TModel model)
         {
             return new HtmlHelper<TModel>(new ViewContext(), new ViewDataContainer { ViewData = new ViewDataDictionary<TModel>(model) });
+        }
+
+        private static AjaxHelper Ajax(object model)
+        {
+            return new AjaxHelper(new ViewContext(), new ViewDataContainer { ViewData = new ViewDataDictionary(model) });
         }
 
         [Fact]
@@ -45,6 +61,12 @@ namespace GaldaRex.Valridor.Tests
             {
                 Thread.CurrentThread.CurrentCulture = culture;
             }
+        }
+
+        [Fact]
+        public void RequiredFromTheModelsRulesThroughAnAjaxHelper()
+        {
+            Assert.True(EntityHelper.GetRequiredAttributeFromExpression(Ajax(new Contact()), "Name"));
         }
     }
 }

@@ -79,8 +79,8 @@ namespace GaldaRex.Valridor
             if (!string.IsNullOrEmpty(attributeRenderingContext.AttributeValue)) return GetLinkUrl(attributeRenderingContext.AttributeValue);
             string url = attributeRenderingContext.GetAttributeValueByID("content");
             // Without an href the content is used as the link, but only when it starts with
-            // "http:", so https content is left without an href.
-            return string.IsNullOrEmpty(url) || !url.StartsWith("http:") ? null : url;
+            // "http:" or "https:".
+            return string.IsNullOrEmpty(url) || !(url.StartsWith("http:") || url.StartsWith("https:")) ? null : url;
         }
 
         public static string ToHtmlString(string bbCode)
@@ -106,9 +106,8 @@ namespace GaldaRex.Valridor
             Regex regex = new Regex(@"\[.*?\]");
             bbCode = WebUtility.HtmlEncode(regex.Replace(bbCode, string.Empty));
 
-            // This character class matches runs of CR, LF and '|', so a pipe character is also
-            // turned into spacing.
-            Regex regex2 = new Regex(@"[\r\n|\n]+");
+            // Runs of CR and LF are turned into spacing.
+            Regex regex2 = new Regex(@"[\r\n]+");
             return regex2.Replace(bbCode, "&nbsp;&nbsp;&nbsp;&nbsp;");
         }
     }

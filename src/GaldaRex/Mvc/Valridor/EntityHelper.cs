@@ -541,8 +541,8 @@ namespace GaldaRex.Mvc.Valridor
                 if (!required)
                 {
                     string memberName = expression.Split('.').Last().Split('[').First();
-                    string containerName = expression;
-                    Type containerType = null;
+                    string containerName = null;
+                    Type containerType = model.GetType();
                     if (expression.LastIndexOf('.') >= 0)
                     {
                         containerName = expression.Substring(0, expression.LastIndexOf('.'));

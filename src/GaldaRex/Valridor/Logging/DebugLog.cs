@@ -66,7 +66,7 @@ namespace GaldaRex.Valridor.Logging
 
         public static void LogWithoutExtraData(Exception exc, string data)
         {
-            LogFatal(String.Format(EXCEPTION_STRING, data, exc));
+            LogWithoutExtraData(String.Format(EXCEPTION_STRING, data, exc));
         }
 
         public static void LogDebug(string data)

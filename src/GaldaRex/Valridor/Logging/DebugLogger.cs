@@ -232,9 +232,10 @@ namespace GaldaRex.Valridor.Logging
         // Deletes any log file archives that exceed the configured maximum number of backups.
         private void Clean()
         {
-            // This matches archives named by Next, e.g. log.txt.20220110-171258.
-            Regex logArchiveRegex = new Regex("^.+" + _logFileName + @"\.\d{8}-\d{6}$");
-            string[] archiveLogFilePaths = Directory.GetFiles(GetLogFilePath(), _logFileName + "*", SearchOption.TopDirectoryOnly)
+            // This matches archives named by Next beside the log file, e.g. log.txt.20220110-171258.
+            string logFileName = Path.GetFileName(LogPath);
+            Regex logArchiveRegex = new Regex("^.+" + logFileName + @"\.\d{8}-\d{6}$");
+            string[] archiveLogFilePaths = Directory.GetFiles(Path.GetDirectoryName(LogPath), logFileName + "*", SearchOption.TopDirectoryOnly)
                 .Where(x => !LogPath.Equals(x) && logArchiveRegex.IsMatch(x))
                 .OrderByDescending(x => x)
                 .Skip(MaxBackups)
