@@ -42,5 +42,26 @@ namespace GaldaRex.Valridor.Tests
             Assert.Equal(logPath + ".20200103-000000", archives[0]);
             Assert.Equal("more than ten bytes", File.ReadAllText(archives[4]));
         }
+
+        [Fact]
+        public void LogWritesEachSeverityAndDebugOnlyUnderADebugger()
+        {
+            DebugLog.LogPath = Path.Combine(_folder, "app.log");
+
+            DebugLog.LogInfo("one");
+            DebugLog.LogWarning("two");
+            DebugLog.LogError(new Exception("boom"), "three");
+            DebugLog.LogFatal("four");
+            DebugLog.LogDebug("five");
+            DebugLog.LogWithoutExtraData("six");
+
+            string[] lines = File.ReadAllLines(DebugLog.LogPath);
+            Assert.Equal(5, lines.Length);
+            Assert.Matches(@"^\d\d-\d\d-\d{4} \d\d:\d\d:\d\d\.\d{6} \| Thread id: \d{11} \| INFO    \| one$", lines[0]);
+            Assert.EndsWith("| WARNING | two", lines[1]);
+            Assert.EndsWith("| ERROR   | three - exception occurred: System.Exception: boom", lines[2]);
+            Assert.EndsWith("| FATAL   | four", lines[3]);
+            Assert.Equal("six", lines[4]);
+        }
     }
 }

@@ -57,7 +57,7 @@ namespace GaldaRex.Valridor.Attributes
     /// AllowMultiple lets one member carry several resource keys, which the extension methods
     /// return in attribute order.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Property, AllowMultiple = true, Inherited = true)]
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Field, AllowMultiple = true, Inherited = true)]
     public sealed class ResourceKeyAttribute : Attribute
     {
         public ResourceKeyAttribute(string resourceKey)
