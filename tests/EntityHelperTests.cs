@@ -50,6 +50,7 @@ namespace GaldaRex.Valridor.Tests
         public class Invoice
         {
             public List<Line> Lines { get; set; }
+            public List<int> Counts { get; set; }
         }
 
         public class Address
@@ -140,18 +141,22 @@ namespace GaldaRex.Valridor.Tests
             Assert.Equal(typeof(int), EntityHelper.GetPropertyType(typeof(Invoice), "Lines.Count"));
             Assert.Throws<ArgumentException>(() => EntityHelper.GetPropertyType(typeof(Invoice), "Lines.Nope"));
             Assert.Equal(2.5m.ToString(), EntityHelper.GetFormattedPropertyStringValue(invoice, "Lines[1].Price"));
+            Assert.Null(EntityHelper.GetProperty(invoice, "Lines[1].Nope"));
+            Assert.Equal(4, EntityHelper.GetProperty(new Invoice { Counts = new List<int> { 3, 4 } }, "Counts[1]"));
+            Assert.Equal(typeof(Line), invoice.GetContainerTypeFromExpression("Lines[1].Name"));
         }
 
         [Fact]
         public void SortPutsNullsLastAndBreaksTies()
         {
-            Line a = new Line { Name = "a" }, b = new Line { Name = "b" };
+            Line a = new Line { Name = "a" }, b = new Line { Name = "b" }, c = new Line();
             Invoice first = new Invoice { Lines = new List<Line> { a } }, second = new Invoice { Lines = new List<Line> { b } }, empty = new Invoice();
             Ranked one = new Ranked { DisplayOrderComputed = 1, Name = "z" }, two = new Ranked { DisplayOrderComputed = 2, Name = "a" };
 
             Assert.Equal(new[] { a, b, null }, EntityHelper.Sort(new[] { null, b, a }));
             Assert.Equal(new[] { first, second, empty }, EntityHelper.Sort(new[] { empty, second, first }, "Lines[0]"));
             Assert.Equal(new[] { one, two }, EntityHelper.Sort(new[] { two, one }));
+            Assert.Equal(new[] { c, a }, EntityHelper.Sort(new[] { a, c }));
         }
 
         [Fact]

@@ -113,8 +113,7 @@ namespace GaldaRex.Mvc.Valridor
 
         /// <summary>
         /// Walks a dotted path with optional indexes, e.g. "Order.Lines[2].Name". Any failure
-        /// inside the walk is swallowed and the value reached so far is returned, which can be an
-        /// intermediate object rather than the end of the path.
+        /// inside the walk, such as an unknown member or an index out of range, returns null.
         /// </summary>
         public static object GetProperty(object o, string name)
         {
@@ -157,12 +156,10 @@ namespace GaldaRex.Mvc.Valridor
                     int nextPart = 1;
                     while (namePartArray.Length > nextPart)
                     {
-                        // Only collections of reference types match IEnumerable<object>, so an
-                        // index on an int list or an array of value types throws and the walk
-                        // stops.
-                        if (value is IEnumerable<object>)
+                        // Any collection can be indexed, also a list or an array of value types.
+                        if (value is IEnumerable)
                         {
-                            value = ((IEnumerable<object>)value).ToArray()[Int32.Parse(namePartArray[nextPart])];
+                            value = ((IEnumerable)value).Cast<object>().ToArray()[Int32.Parse(namePartArray[nextPart])];
                             nextPart += 2;
                         }
                         else
@@ -172,7 +169,10 @@ namespace GaldaRex.Mvc.Valridor
                     }
                 }
             }
-            catch { }
+            catch
+            {
+                value = null;
+            }
             return value;
         }
 
@@ -325,8 +325,8 @@ namespace GaldaRex.Mvc.Valridor
                     compareProperty = a.GetType().GetProperty("Name");
                     if (compareProperty != null)
                     {
-                        // A null Name throws here, and the exception leaves the sort.
-                        result = compareProperty.GetValue(a, null).ToString().CompareTo(compareProperty.GetValue(b, null).ToString());
+                        // A null Name compares as an empty text.
+                        result = Convert.ToString(compareProperty.GetValue(a, null)).CompareTo(Convert.ToString(compareProperty.GetValue(b, null)));
                     }
                 }
 
@@ -335,7 +335,7 @@ namespace GaldaRex.Mvc.Valridor
                     compareProperty = a.GetType().GetProperty("Description");
                     if (compareProperty != null)
                     {
-                        result = compareProperty.GetValue(a, null).ToString().CompareTo(compareProperty.GetValue(b, null).ToString());
+                        result = Convert.ToString(compareProperty.GetValue(a, null)).CompareTo(Convert.ToString(compareProperty.GetValue(b, null)));
                     }
                 }
 
@@ -344,7 +344,7 @@ namespace GaldaRex.Mvc.Valridor
                     compareProperty = a.GetType().GetProperty("FullName_t");
                     if (compareProperty != null)
                     {
-                        result = compareProperty.GetValue(a, null).ToString().CompareTo(compareProperty.GetValue(b, null).ToString());
+                        result = Convert.ToString(compareProperty.GetValue(a, null)).CompareTo(Convert.ToString(compareProperty.GetValue(b, null)));
                     }
                 }
 
@@ -682,7 +682,7 @@ namespace GaldaRex.Mvc.Valridor
         /// <summary>
         /// An empty path returns the type itself. An index step moves the type to the element type
         /// of the first IEnumerable&lt;T&gt; the type implements, so for a string the element type
-        /// becomes char.
+        /// becomes char; a path that ends in an index returns that element type.
         /// </summary>
         public static MemberInfo GetMemberInfoFromExpression(object model, string expression, Type type = null)
         {
@@ -741,6 +741,7 @@ namespace GaldaRex.Mvc.Valridor
                             {
                                 throw new ApplicationException("no valid array definition");
                             }
+                            info = type;
                         }
                     }
                 }
