@@ -8,6 +8,7 @@ namespace GaldaRex.Valridor.Tests
         [Theory]
         [InlineData("[b]Hi[/b] & <x>", "<b>Hi</b> &amp; &lt;x&gt;")]
         [InlineData("[color=red]c[/color]", "<span style=\"color: red;\">c</span>")]
+        [InlineData("[color=red;background:url(x)]c[/color]", "<span style=\"color: ;\">c</span>")]
         [InlineData("[url=http://example.org/?a=1&b=2]site[/url]", "<a target=\"_blank\" href=\"http://example.org/?a=1&amp;b=2\">site</a>")]
         [InlineData("[url=javascript:alert(1)]x[/url]", "<a target=\"_blank\" href=\"\">x</a>")]
         [InlineData("[url2]http://example.org[/url2]", "<a target=\"_blank\" href=\"http://example.org\">http://example.org</a>")]

@@ -53,7 +53,7 @@ namespace GaldaRex.Valridor.Tests
             DebugLog.LogError(new Exception("boom"), "three");
             DebugLog.LogFatal("four");
             DebugLog.LogDebug("five");
-            DebugLog.LogWithoutExtraData("six");
+            DebugLog.LogWithoutExtraData("six ë");
 
             string[] lines = File.ReadAllLines(DebugLog.LogPath);
             Assert.Equal(5, lines.Length);
@@ -61,7 +61,7 @@ namespace GaldaRex.Valridor.Tests
             Assert.EndsWith("| WARNING | two", lines[1]);
             Assert.EndsWith("| ERROR   | three - exception occurred: System.Exception: boom", lines[2]);
             Assert.EndsWith("| FATAL   | four", lines[3]);
-            Assert.Equal("six", lines[4]);
+            Assert.Equal("six ë", lines[4]);
         }
     }
 }

@@ -52,6 +52,8 @@ namespace GaldaRex.Valridor.Tests
             Assert.True(none.IsNullOrEmpty());
             Assert.True("".IsNullOrEmpty());
             Assert.True(new List<int>().IsNotNullOrEmpty());
+            Assert.True(new int[0].IsNullOrEmpty());
+            Assert.True(new[] { 1 }.IsNotNullOrEmpty());
             Assert.True(0.IsNullOrDefault());
             Assert.True(5.IsNotNullOrDefault());
             Assert.True(typeof(int[]).IsArray<int>());

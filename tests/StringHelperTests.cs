@@ -58,15 +58,20 @@ namespace GaldaRex.Valridor.Tests
             Assert.Equal(-1, "Name".GetIndexDefinition());
             Assert.Equal("Name", "Name #2".RemoveIndexDefinition());
             Assert.Equal("Name #23", "Name #23".RemoveIndexDefinition(1));
+            Assert.Equal(10, "Name #10".GetIndexDefinition());
+            Assert.Equal(-1, "Name #".GetIndexDefinition());
         }
 
         [Fact]
         public void Encodings()
         {
             Assert.Equal("['a','b\\'c']", StringHelper.GetJavaScriptArray(new[] { "a", "b'c" }));
+            Assert.Equal("['a\\\\','<\\/script>']", StringHelper.GetJavaScriptArray(new[] { "a\\", "</script>" }));
             Assert.Equal("[1,2]", StringHelper.GetJavaScriptIntArray(new[] { 1, 2 }));
             Assert.Equal("aGk=", "hi".ToBase64String());
             Assert.Equal("hi", "aGk=".FromBase64String());
+            Assert.Equal("Wm/Dqw==", "Zoë".ToBase64String());
+            Assert.Equal("Zoë", "Wm/Dqw==".FromBase64String());
             Assert.Equal(new byte[] { 0x0A, 0xFF }, StringHelper.GetBytesFromHexString("0aff"));
             Assert.Throws<ArgumentException>(() => StringHelper.GetBytesFromHexString("abc"));
             Assert.Equal("0x0A-0xFF", StringHelper.GetHexStringFromBytes(new byte[] { 0x0A, 0xFF }, "-", "0x"));

@@ -30,7 +30,7 @@ namespace GaldaRex.Valridor
                     new BBTag("i", "<span style=\"font-style:italic;\">", "</span>"),
                     new BBTag("u", "<span style=\"text-decoration:underline;\">", "</span>"),
                     new BBTag("color", "<span style=\"color: ${forecolor};\">", "</span>",
-                                new BBAttribute("forecolor", ""), new BBAttribute("forecolor", "forecolor")),
+                                new BBAttribute("forecolor", "", attributeTransformer: GetColor), new BBAttribute("forecolor", "forecolor", attributeTransformer: GetColor)),
                     new BBTag("code", "<pre class=\"prettyprint\">", "</pre>"),
                     new BBTag("img", "<img src=\"${content}\" />", "", false, true, content => GetLinkUrl(content) ?? string.Empty),
 
@@ -67,6 +67,16 @@ namespace GaldaRex.Valridor
             string scheme = compact.Substring(0, colon);
             // Any other scheme gives null; for img this becomes an empty src.
             return LinkSchemes.Contains(scheme, StringComparer.OrdinalIgnoreCase) ? url : null;
+        }
+
+        private static readonly Regex ColorRegex = new Regex(@"^(#[0-9a-fA-F]{3,8}|[a-zA-Z]+|rgb\([\d\s,%]+\))$");
+
+        // Only a colour name, a hex value or rgb() goes into the style, so no other declaration
+        // can be added to it.
+        private static string GetColor(IAttributeRenderingContext attributeRenderingContext)
+        {
+            string color = attributeRenderingContext.AttributeValue;
+            return string.IsNullOrEmpty(color) || !ColorRegex.IsMatch(color) ? null : color;
         }
 
         private static string GetUrlHref(IAttributeRenderingContext attributeRenderingContext)

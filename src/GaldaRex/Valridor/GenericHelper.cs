@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -49,16 +50,15 @@ namespace GaldaRex.Valridor
          }
          else
          {
-            // Only an exact T[] counts here; when T is a concrete array type, typeof(T) is never
-            // typeof(T[]), so in practice the branch is reached only when T itself is an array of
-            // T, and other collections such as List<T> fall through to the ToString test below.
-            Boolean isArray = IsArray<T>( typeof( T ) );
+            // The value's own type is tested, so an array passed as object counts too; other
+            // collections such as List<T> fall through to the ToString test below.
+            Boolean isArray = @this.GetType().IsArray;
 
             if( isArray )
             {
-               ICollection<T> collection = @this as ICollection<T>;
+               ICollection collection = @this as ICollection;
 
-               if( IsNull( collection ) || CollectionHelper.None( collection ) )
+               if( IsNull( collection ) || CollectionHelper.None( collection.Cast<object>() ) )
                {
                   result = true;
                }
@@ -70,8 +70,8 @@ namespace GaldaRex.Valridor
             else
             {
                // Non-array values are empty when their text is empty: a String of length zero, or
-               // a type whose ToString returns "". Empty lists or empty arrays do not count,
-               // because their ToString gives the type name.
+               // a type whose ToString returns "". Empty lists do not count, because their
+               // ToString gives the type name.
                result = @this.ToString() == string.Empty;
             }
          }

@@ -9,18 +9,20 @@ namespace GaldaRex.Valridor
     {
         /// <summary>
         /// One serializer per type is cached because building an XmlSerializer is expensive. The
-        /// Dictionary has no locking, so concurrent first use from several threads is not
-        /// protected.
+        /// Dictionary is locked, so concurrent first use from several threads is safe.
         /// </summary>
         private static Dictionary<Type, XmlSerializer> _serializers = new Dictionary<Type, XmlSerializer>();
 
         private static XmlSerializer GetSerializer(Type type)
         {
-            if (!_serializers.ContainsKey(type))
+            lock (_serializers)
             {
-                _serializers.Add(type, new XmlSerializer(type));
+                if (!_serializers.ContainsKey(type))
+                {
+                    _serializers.Add(type, new XmlSerializer(type));
+                }
+                return _serializers[type];
             }
-            return _serializers[type];
         }
 
         private static string DoSerialize<T>(T it)

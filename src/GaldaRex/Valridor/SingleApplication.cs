@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -50,8 +51,18 @@ namespace GaldaRex.Valridor
                 if (otherProcess.Id != process.Id)
                 {
                     // Matching the executable path rules out unrelated processes that happen to
-                    // share the name.
-                    if (otherProcess.MainModule.FileName == process.MainModule.FileName)
+                    // share the name. A process of another user or an elevated one denies access
+                    // to its main module and is passed over.
+                    string fileName;
+                    try
+                    {
+                        fileName = otherProcess.MainModule.FileName;
+                    }
+                    catch (Win32Exception)
+                    {
+                        continue;
+                    }
+                    if (fileName == process.MainModule.FileName)
                     {
                         if (otherProcess.MainWindowHandle != IntPtr.Zero)
                         {

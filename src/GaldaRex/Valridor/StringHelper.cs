@@ -47,7 +47,7 @@ namespace GaldaRex.Valridor
                 (Regex.IsMatch(@this,
                 @"^[\p{L}'][ \p{L}'-]*[\p{L}]$|^[\p{L}]$",
                 RegexOptions.None,
-                new TimeSpan(200)));
+                TimeSpan.FromMilliseconds(200)));
         }
 
         public static bool IsEmpty(this string @this)
@@ -154,7 +154,8 @@ namespace GaldaRex.Valridor
                     }
                 }
 
-                if (currentLine.Length > 0)
+                // An empty line is kept, so paragraph breaks stay.
+                if (currentLine.Length > 0 || lines.Count == 0)
                     lines.Add(currentLine);
             }
 
@@ -197,7 +198,7 @@ namespace GaldaRex.Valridor
 
         public static string GetJavaScriptArray(IEnumerable<string> array)
         {
-            return "[" + string.Join(",", array.Select(e => "'" + e.Replace("'", "\\'") + "'")) + "]";
+            return "[" + string.Join(",", array.Select(e => "'" + e.Replace("\\", "\\\\").Replace("'", "\\'").Replace("</", "<\\/") + "'")) + "]";
         }
 
         public static string GetJavaScriptIntArray(IEnumerable<int> array)
@@ -208,12 +209,12 @@ namespace GaldaRex.Valridor
         // Base 64 conversion methods
         public static string ToBase64String(this string s)
         {
-            return Convert.ToBase64String(Encoding.Default.GetBytes(s));
+            return Convert.ToBase64String(Encoding.UTF8.GetBytes(s));
         }
 
         public static string FromBase64String(this string s)
         {
-            return Encoding.Default.GetString(Convert.FromBase64String(s));
+            return Encoding.UTF8.GetString(Convert.FromBase64String(s));
         }
 
         public static string GetSerializedBase64String<T>(this T arg)
@@ -315,7 +316,7 @@ namespace GaldaRex.Valridor
 
         public static int GetIndexDefinition(this string @this, int amountOfNumbers = 0)
         {
-            var regex = amountOfNumbers > 0 ? new Regex($"([#][1-9]{{{amountOfNumbers}}})$") : new Regex("([#][1-9]*)$");
+            var regex = amountOfNumbers > 0 ? new Regex($"([#][0-9]{{{amountOfNumbers}}})$") : new Regex("([#][0-9]+)$");
             var index = regex.Matches(@this);
             if (!index.GetEnumerator().MoveNext())
                 return -1;
@@ -325,11 +326,11 @@ namespace GaldaRex.Valridor
 
         public static string RemoveIndexDefinition(this string @this, int amountOfNumbers = 0)
         {
-            var regex = amountOfNumbers > 0 ? new Regex($"([#][1-9]{{{amountOfNumbers}}})$") : new Regex("([#][1-9]*)$");
+            var regex = amountOfNumbers > 0 ? new Regex($"([#][0-9]{{{amountOfNumbers}}})$") : new Regex("([#][0-9]*)$");
             var index = regex.Matches(@this);
             return
                 (index.GetEnumerator().MoveNext()) ?
-                    @this.Replace(index[0].Value, "").TrimEnd(new char[] {' '}) :
+                    @this.Remove(index[0].Index).TrimEnd(new char[] {' '}) :
                     @this;
         }
 

@@ -84,9 +84,11 @@ namespace GaldaRex.Valridor
         {
             //run the tick event
             EventArgs e = new EventArgs();
-            if (Tick != null)
+            // A copy, so a handler removed or a Dispose on another thread cannot null it in between.
+            EventHandler tick = Tick;
+            if (tick != null)
             {
-                Tick(this, e);
+                tick(this, e);
             }
         }
 

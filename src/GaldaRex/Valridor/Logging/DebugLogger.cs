@@ -182,8 +182,8 @@ namespace GaldaRex.Valridor.Logging
                     // Use the FileStream directly to sniff the length.
                     using (FileStream fs = new FileStream(LogPath, FileMode.Append))
                     {
-                        // On .NET Framework this is the system ANSI code page.
-                        byte[] bytes = Encoding.Default.GetBytes(data);
+                        // UTF-8, so characters outside the system ANSI code page are kept.
+                        byte[] bytes = Encoding.UTF8.GetBytes(data);
                         fs.Write(bytes, 0, bytes.Length);
                         // After an append, the position equals the file length, including this
                         // entry.

@@ -21,7 +21,7 @@ namespace GaldaRex.Valridor.ValidationAttributes
         /// </returns>
         public override bool IsValid(object value)
         {
-            return StringHelper.IsAlphaNumeric(value.ToString());
+            return value == null || StringHelper.IsAlphaNumeric(value.ToString());
         }
     }
 }

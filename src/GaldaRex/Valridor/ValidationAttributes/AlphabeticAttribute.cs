@@ -24,7 +24,7 @@ namespace GaldaRex.Valridor.ValidationAttributes
         /// </returns>
         public override bool IsValid(object value)
         {
-            return StringHelper.IsAlpha(value.ToString());
+            return value == null || StringHelper.IsAlpha(value.ToString());
         }
     }
 }

@@ -20,6 +20,10 @@ namespace GaldaRex.Valridor.ValidationAttributes
 
         public override bool IsValid(object value)
         {
+            // a null value is left to [Required]
+            if (value == null)
+                return true;
+
             // check if format is correct
             DateTime d;
             var result = DateTime.TryParse(value.ToString(), out d);

@@ -24,7 +24,7 @@ namespace GaldaRex.Valridor.ValidationAttributes
         /// </returns>
         public override bool IsValid(object value)
         {
-            return
+            return value == null ||
                 Regex.IsMatch(
                     value.ToString(),
                     @"^(([!#\$\%\&\'\*\+\-\/\=\?\^\`\{\}\|\~_a-zA-Z0-9]+?)([.][!#\$\%\&\'\*\+\-\/\=\?\^\`\{\}\|\~_a-zA-Z0-9]+?)*?\@([a-zA-Z0-9\-_]{2,64}\.)*([a-zA-Z0-9\-]{2,64}\.)([a-zA-Z]){2,64})$");

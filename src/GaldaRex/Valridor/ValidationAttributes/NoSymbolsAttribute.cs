@@ -22,7 +22,7 @@ namespace GaldaRex.Valridor.ValidationAttributes
         /// </returns>
         public override bool IsValid(object value)
         {
-            return value.ToString().All(x => !x.IsSymbol());
+            return value == null || value.ToString().All(x => !x.IsSymbol());
         }
     }
 }

@@ -13,7 +13,7 @@ namespace GaldaRex.Valridor.ValidationAttributes
         {
             // check if format is correct
             TimeSpan t;
-            return TimeSpan.TryParse(value.ToString(), out t);
+            return value == null || TimeSpan.TryParse(value.ToString(), out t);
         }
     }
 }
