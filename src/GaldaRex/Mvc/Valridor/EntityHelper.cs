@@ -499,7 +499,7 @@ namespace GaldaRex.Mvc.Valridor
                     {
                         attributes = ((IEnumerable<ValidationAttribute>)methodValidationAttribute.Invoke(model, new object[] { containerType, memberName })).ToArray();
                     }
-                    attribute = (T)(object)attributes.Where(a => a.GetType() == typeof(T)).FirstOrDefault();
+                    attribute = (T)attributes.Where(a => a.GetType() == typeof(T)).FirstOrDefault();
                 }
             }
             catch
@@ -585,7 +585,7 @@ namespace GaldaRex.Mvc.Valridor
 
         public static DataTypeAttribute GetDataTypeAttributeFromExpression(object model, string expression)
         {
-            DataTypeAttribute type = null;
+            DataTypeAttribute attribute = null;
             try
             {
                 MemberInfo info = GetMemberInfoFromExpression(model, expression);
@@ -593,28 +593,27 @@ namespace GaldaRex.Mvc.Valridor
                 {
                     return null;
                 }
-                object[] o = info.GetCustomAttributes(true);
                 foreach (object p in info.GetCustomAttributes(true))
                 {
                     DataTypeAttribute itm = p as DataTypeAttribute;
                     if (itm != null)
                     {
-                        type = itm;
+                        attribute = itm;
                         // This writes onto the attribute instance that reflection returned, so the
                         // format follows the culture of the thread that last made this call.
-                        if (type.DataType.Equals(DataType.Time))
+                        if (attribute.DataType.Equals(DataType.Time))
                         {
-                            type.DisplayFormat.DataFormatString = System.Threading.Thread.CurrentThread.CurrentCulture.DateTimeFormat.ShortTimePattern;
+                            attribute.DisplayFormat.DataFormatString = System.Threading.Thread.CurrentThread.CurrentCulture.DateTimeFormat.ShortTimePattern;
                         }
-                        if (type.DataType.Equals(DataType.Date))
+                        if (attribute.DataType.Equals(DataType.Date))
                         {
-                            type.DisplayFormat.DataFormatString = System.Threading.Thread.CurrentThread.CurrentCulture.DateTimeFormat.ShortDatePattern;
+                            attribute.DisplayFormat.DataFormatString = System.Threading.Thread.CurrentThread.CurrentCulture.DateTimeFormat.ShortDatePattern;
                         }
                         // DateTime formats are only set for GaldaRexDateTimeDataTypeAttribute; a
                         // plain DataTypeAttribute keeps its own format.
-                        if (type.DataType.Equals(DataType.DateTime) && type.GetType().Equals(typeof(GaldaRexDateTimeDataTypeAttribute)))
+                        if (attribute.DataType.Equals(DataType.DateTime) && attribute.GetType().Equals(typeof(GaldaRexDateTimeDataTypeAttribute)))
                         {
-                            ((GaldaRexDateTimeDataTypeAttribute)type).DisplayFormat.DataFormatString =
+                            attribute.DisplayFormat.DataFormatString =
                                 System.Threading.Thread.CurrentThread.CurrentCulture.DateTimeFormat.ShortDatePattern + " " +
                                 System.Threading.Thread.CurrentThread.CurrentCulture.DateTimeFormat.ShortTimePattern;
                         }
@@ -626,7 +625,7 @@ namespace GaldaRex.Mvc.Valridor
             {
                 //not found or other error
             }
-            return type;
+            return attribute;
         }
 
         public static RangeAttribute GetRangeAttributeFromExpression(HtmlHelper html, string expression)
@@ -641,7 +640,7 @@ namespace GaldaRex.Mvc.Valridor
 
         public static RangeAttribute GetRangeAttributeFromExpression(object model, string expression)
         {
-            RangeAttribute type = null;
+            RangeAttribute attribute = null;
             try
             {
                 MemberInfo info = GetMemberInfoFromExpression(model, expression);
@@ -649,13 +648,12 @@ namespace GaldaRex.Mvc.Valridor
                 {
                     return null;
                 }
-                object[] o = info.GetCustomAttributes(true);
                 foreach (object p in info.GetCustomAttributes(true))
                 {
                     RangeAttribute itm = p as RangeAttribute;
                     if (itm != null)
                     {
-                        type = itm;
+                        attribute = itm;
                         break;
                     }
                 }
@@ -664,7 +662,7 @@ namespace GaldaRex.Mvc.Valridor
             {
                 //not found or other error
             }
-            return type;
+            return attribute;
         }
 
 
@@ -700,7 +698,7 @@ namespace GaldaRex.Mvc.Valridor
                 info = type.UnderlyingSystemType;
                 if (!string.IsNullOrEmpty(expression))
                 {
-                    foreach (string fn in expression.Split('.'))
+                    foreach (string namePart in expression.Split('.'))
                     {
                         /*
                          * [0] = Name of PropertyInfo/FieldInfo
@@ -708,9 +706,9 @@ namespace GaldaRex.Mvc.Valridor
                          * [2] = next FieldName
                          * [3] = next Array Indexing
                          */
-                        string[] tt = fn.Split('[', ']');
-                        info = type.GetProperty(tt[0]);
-                        FieldInfo fieldInfo = type.GetField(tt[0]);
+                        string[] namePartArray = namePart.Split('[', ']');
+                        info = type.GetProperty(namePartArray[0]);
+                        FieldInfo fieldInfo = type.GetField(namePartArray[0]);
                         if (info != null)
                         {
                             type = ((PropertyInfo)info).PropertyType;
@@ -724,7 +722,7 @@ namespace GaldaRex.Mvc.Valridor
                         {
                             return null;
                         }
-                        for (int i = 1; i < tt.Length; i += 2)
+                        for (int i = 1; i < namePartArray.Length; i += 2)
                         {
                             bool haveIndexed = false;
                             //test if property is an array or IEnumerable to get array type
