@@ -241,7 +241,7 @@ namespace GaldaRex.Valridor
             // between parts.
             if (ret.Last() == '.') ret = CollectionHelper.AllButLast(ret).JoinString(string.Empty);
 
-            return ret.ToString();
+            return ret;
         }
     }
 }
