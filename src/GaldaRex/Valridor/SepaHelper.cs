@@ -62,7 +62,7 @@ namespace GaldaRex.Valridor
             // checked, so a foreign IBAN is matched on the same positions. An unknown code returns
             // null.
             var bankCode = fullIban.Substring(4, 4);
-            return _bicToIban.Where(x => x.BankCode == bankCode).Select(x => x.Bic).FirstOrDefault();
+            return _ibanToBic.Where(x => x.BankCode == bankCode).Select(x => x.Bic).FirstOrDefault();
         }
 
         #endregion van betaalwizard
@@ -141,7 +141,7 @@ namespace GaldaRex.Valridor
         /// Keyed by the 4-letter IBAN bank code. Several codes may share one BIC, as FTSB does with
         /// ABNANL2A. Lookups take the first match.
         /// </summary>
-        private static readonly List<IbanToBic> _bicToIban = new List<IbanToBic>()
+        private static readonly List<IbanToBic> _ibanToBic = new List<IbanToBic>()
         {
             new IbanToBic(){ BankCode = "ABNA" ,  Bic = "ABNANL2A" ,  Description = "ABN AMRO BANK" },
             new IbanToBic(){ BankCode = "FTSB" ,  Bic = "ABNANL2A" ,  Description = "ABN AMRO BANK (ex FORTIS)"},
